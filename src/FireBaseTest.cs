@@ -1,0 +1,6 @@
+using UnityEngine;
+using Firebase.Database;
+
+public class FireBaseTest : MonoBehaviour
+{  
+}
