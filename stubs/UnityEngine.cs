@@ -192,12 +192,13 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(MonoBehaviour owner, IEnumerator routine)
         {
+            if (owner.destroyed)
+                return;
             try
             {
-                if (owner.destroyed || routine.Current is WaitUntil wait && !wait.predicate())
+                if (routine.Current is WaitUntil wait && !wait.predicate())
                 {
-                    if (!owner.destroyed)
-                        waiting.Add((owner, routine));
+                    waiting.Add((owner, routine));
                     return;
                 }
                 while (routine.MoveNext())
