@@ -553,7 +553,7 @@ public class AI_Example
 
                     for (int c = 0; c < 4; c++)
                     {
-                        if (Grid[x, y] == this.all_crop[c])
+                        if (Grid[x, y] == this.all_crop[c] - cur_time)
                         {
                             opp_proportion = proportions[c];
                         }
@@ -574,7 +574,7 @@ public class AI_Example
 
     private int get_time_until_crop_comp()
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             for (int j = 0; j < nr_rows; j++)
             {
@@ -597,7 +597,7 @@ public class AI_Example
         int nr_seeds = -1;
         foreach (Player_struct plr in this.players)
         {
-            if (plr.nr_seeds > nr_seeds)
+            if (plr._player_nr != this._player_nr && plr.nr_seeds > nr_seeds)
             {
                 nr_seeds = plr.nr_seeds;
                 good_pos[0] = plr.posx;

@@ -92,7 +92,7 @@ public class AI_Example_Talrefen
                 action = "harvest";
             }
         }
-        else if (!has_future_crops())
+        else if (!has_future_crops() && get_pos_harvesting_comp()[0] != -1)
         {
             goal = "Get_Crop";
             goal_x_y = get_pos_harvesting_comp();
@@ -330,7 +330,7 @@ public class AI_Example_Talrefen
         {
             for (int j = 0; j < nr_columns; j++)
             {
-                if (own_crop - 3 <= Grid[i, j] && Grid[i, j] <= own_crop)
+                if (own_crop - 2 <= Grid[i, j] && Grid[i, j] <= own_crop)
                 {
                     if (i < rectangle[0]) { rectangle[0] = i; }
                     if (j < rectangle[1]) { rectangle[1] = j; }
@@ -355,7 +355,7 @@ public class AI_Example_Talrefen
         {
             for (int j = 0; j < nr_columns; j++)
             {
-                if (own_crop - 2 <= Grid[i, j] && Grid[i, j] <= own_crop)
+                if (Grid[i, j] == state_crop)
                 {
                     if (i < rectangle[0]) { rectangle[0] = i; }
                     if (j < rectangle[1]) { rectangle[1] = j; }
@@ -641,7 +641,7 @@ public class AI_Example_Talrefen
 
     private int get_time_until_crop_coop()
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             for (int j = 0; j < nr_rows; j++)
             {
@@ -680,7 +680,7 @@ public class AI_Example_Talrefen
 
                     for (int c = 0; c < 4; c++)
                     {
-                        if (Grid[x, y] == this.all_crop[c])
+                        if (Grid[x, y] == this.all_crop[c] - cur_time)
                         {
                             opp_proportion = proportions[c];
                         }
@@ -703,7 +703,7 @@ public class AI_Example_Talrefen
 
     private int get_time_until_crop_comp()
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             for (int j = 0; j < nr_rows; j++)
             {
@@ -726,7 +726,7 @@ public class AI_Example_Talrefen
         int nr_seeds = -1;
         foreach (Player_struct plr in this.players)
         {
-            if (plr.nr_seeds > nr_seeds)
+            if (plr._player_nr != this._player_nr && plr.nr_seeds > nr_seeds)
             {
                 nr_seeds = plr.nr_seeds;
                 good_pos[0] = plr.posx;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using Firebase.Database; // Realtime Database
 using UnityEngine.SceneManagement;
 
@@ -16,7 +17,7 @@ public class DBManager : MonoBehaviour
     {
         //This " DatabaseReference" and " DataBase_ref" is important while pushing Data as child of the rootReference
         DataBase_ref = FirebaseDatabase.DefaultInstance.RootReference; 
-        time_now = DateTime.Now.ToString();
+        time_now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
     }
 
     public void PushtheQnA(QuestionnaireResult ResultList)  //This is the main Function

@@ -110,7 +110,7 @@ public class GameManager : MonoBehaviour
             do_action(    ((Player_struct)players[1]), action);
         }
 
-        for (int i =  9; i > last_action_counter; i--){
+        for (int i =  9; i >= last_action_counter; i--){
             string action = last_10_actions[i];
             if(action == "up"){
                 action = "down";   

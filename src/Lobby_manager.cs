@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Firebase.Database;
 using System;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 
 public class Lobby_manager : MonoBehaviour
@@ -64,16 +65,16 @@ public class Lobby_manager : MonoBehaviour
         if(user_data_json != null){
             var snapshot = user_data_json.Result;
             foreach (var child in snapshot.Children){
-                bool full = ((IDictionary<string, object>)child.Child("full").Value)["full"].ToString() == "True";
-                string time = ((IDictionary<string, object>)child.Child("time").Value)["time"].ToString();
+                bool full = ((IDictionary<string, object>)child.Child("full").Value)?["full"].ToString() == "True";
+                string time = ((IDictionary<string, object>)child.Child("time").Value)?["time"].ToString();
                 if(ID == child.Key.ToString() && found_game && time != last_copy){
                     JOIN = true;
                 }
 
-                DateTime time_parsed = Convert.ToDateTime(time);
+                DateTime time_parsed = Convert.ToDateTime(time, CultureInfo.InvariantCulture);
                 if(!found_game){
                     double seconds = (DateTime.UtcNow - time_parsed).TotalSeconds;
-                        if(!full){
+                        if(!full && seconds < 10){
                             ID = child.Key.ToString();
                             print("ID");
                             print(ID);
@@ -103,7 +104,7 @@ public class Lobby_manager : MonoBehaviour
 
            
 
-            struct_time = new upload_struct_time(DateTime.UtcNow.ToString());
+            struct_time = new upload_struct_time(DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
             string json_time = JsonUtility.ToJson(struct_time);
 
             DataBase_ref.Child("new_game").Child(ID).Child("time").SetRawJsonValueAsync(json_time);
@@ -127,7 +128,7 @@ public class Lobby_manager : MonoBehaviour
     void Update_time(){
         try
         {
-            struct_time = new upload_struct_time(DateTime.UtcNow.ToString());
+            struct_time = new upload_struct_time(DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
             string json_time = JsonUtility.ToJson(struct_time);
 
             DataBase_ref.Child("new_game").Child(ID).Child("time").SetRawJsonValueAsync(json_time);

@@ -79,4 +79,17 @@ public class AITests
         Assert.Equal("plant", action);
         Assert.Equal((12, 15), (player.posx, player.posy));
     }
+
+    [Theory]
+    [InlineData(3)]
+    [InlineData(4)]
+    public void AIWithNothingToHarvestOrPlantOnBareGrassHeadsForTheLeadingPlayer(int nr)
+    {
+        var grid = new int[20, 20];
+        for (int i = 0; i < 400; i++)
+            grid[i / 20, i % 20] = 1;
+        var players = Players(nr, 10, 0, 0);
+        players[0] = new Player_struct(1, "local", 10, 6, 9, 0, null);
+        Assert.Equal("left", Agent(nr, grid)(grid, players));
+    }
 }

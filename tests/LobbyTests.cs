@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,7 +9,7 @@ public class LobbyTests : SceneTest
 {
     static void OpenGame(string id, bool full, DateTime time)
     {
-        Root.Child($"new_game/{id}/time").SetRawJsonValueAsync(JsonUtility.ToJson(new Lobby_manager.upload_struct_time(time.ToString())));
+        Root.Child($"new_game/{id}/time").SetRawJsonValueAsync(JsonUtility.ToJson(new Lobby_manager.upload_struct_time(time.ToString(CultureInfo.InvariantCulture))));
         Root.Child($"new_game/{id}/full").SetRawJsonValueAsync(JsonUtility.ToJson(new Lobby_manager.upload_struct_full(full)));
     }
 
@@ -47,6 +48,30 @@ public class LobbyTests : SceneTest
         Assert.Equal("AI_Playground", Engine.scene);
         Assert.Equal("ID7", PlayerPrefs.GetString("ID"));
         Assert.Equal(1, PlayerPrefs.GetInt("local_settings"));
+    }
+
+    [Fact]
+    public void JoinerReadsTheTimeOfAHostWithOtherRegionalSettings()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+            Engine.Load("Lobby");
+            Click("Start");
+            Run(1.1f);
+            var id = Assert.Single(Games());
+
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Engine.Load("Lobby");
+            Click("Start");
+            Run(1.1f);
+            Assert.Equal(true, Full(id));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

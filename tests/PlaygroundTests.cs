@@ -1,6 +1,7 @@
 using System.Linq;
 using finished2;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using Xunit;
 
 public class PlaygroundTests : SceneTest
@@ -84,6 +85,30 @@ public class PlaygroundTests : SceneTest
         visual.timeremaining = 0.01f;
         Run(0.04f);
         Assert.Equal("Questionair", Engine.scene);
+    }
+
+    [Fact]
+    public void MapThatIgnoresBottomTilesStillLaysTheTilemapsBelow()
+    {
+        Engine.Register("Layers", () =>
+        {
+            var map = new GameObject("MapManager").AddComponent<MapManager>();
+            map.ignoreBottomTiles = true;
+            map.overlayPrefab = new GameObject("OverlayTile");
+            map.overlayPrefab.AddComponent<SpriteRenderer>();
+            map.overlayPrefab.AddComponent<OverlayTile>();
+            map.overlayContainer = new GameObject("OverlayContainer");
+            foreach (var (order, cell) in new[] { (1, new Vector3Int(2, 3, 0)), (0, new Vector3Int(4, 5, 1)) })
+            {
+                var layer = new GameObject("Tilemap" + order);
+                layer.transform.parent = map.transform;
+                layer.AddComponent<TilemapRenderer>().sortingOrder = order;
+                layer.AddComponent<Tilemap>().SetTile(cell, new TileBase());
+            }
+        });
+        Engine.Load("Layers");
+        Run(0.02f);
+        Assert.Equal(new Vector2Int(4, 5), Assert.Single(MapManager.Instance.map.Keys));
     }
 
     [Theory]

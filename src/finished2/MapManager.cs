@@ -72,7 +72,7 @@ namespace finished2
                             //not adding isto map dictionnary
                             if (z == 0 && ignoreBottomTiles == true)
                             {
-                                return;
+                                continue;
                             }
 
                             var tileLocation = new Vector3Int(x, y, z);
