@@ -55,7 +55,7 @@ public class QuestionnaireTests : SceneTest
         Assert.True(Shown("Selection1") && !Shown("Scale0") && !Shown("EndPanel"));
         Assert.Equal("A", Named("Selection1").transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
         Click("Selection2");
-        Assert.Equal(database.time_now, Assert.Single(Root.Child("Questionnaire/1").GetValueAsync().Result.Children).Key);
+        Assert.Equal(database.time_now, Assert.Single((System.Collections.Generic.IDictionary<string, object>)Stored("Questionnaire/1")).Key);
         Assert.Equal(new[] { ("_player_nr_question", (object)0L), ("result", "B") },
             ((System.Collections.Generic.IDictionary<string, object>)Stored($"Questionnaire/1/{database.time_now}/Q1")).Select(p => (p.Key, p.Value)));
         Assert.True(Shown("Scale5") && !Shown("Selection2"));
