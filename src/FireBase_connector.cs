@@ -31,7 +31,7 @@ public class Firebase_connector : MonoBehaviour
 
 
             for(int i = 0; i < nr_players; i++){
-                string json_player = JsonUtility.ToJson((Player_struct)(players[i]));
+                string json_player = JsonUtility.ToJson(players[i]);
                 DataBase_ref.Child(ID).Child("players").Child($"{i}")
                 .SetRawJsonValueAsync(json_player);
             }
@@ -50,7 +50,7 @@ public class Firebase_connector : MonoBehaviour
         try
         {
             string json = JsonUtility.ToJson(player);
-            DataBase_ref.Child(ID).Child("player-non-local").Child($"1")
+            DataBase_ref.Child(ID).Child("player-non-local").Child("1")
                 .SetRawJsonValueAsync(json);
         }
         catch
@@ -115,7 +115,7 @@ public class Firebase_connector : MonoBehaviour
 
     public IEnumerator ReadWait(){
         var user_data_json = DataBase_ref.Child(ID).Child("player-non-local")
-        .Child($"{1}").GetValueAsync();
+        .Child("1").GetValueAsync();
         yield return new WaitUntil(predicate: () => user_data_json.IsCompleted);
         if(user_data_json != null){
             var snapshot = user_data_json.Result;

@@ -60,10 +60,8 @@ public class GameManager : MonoBehaviour
         
         local = PlayerPrefs.GetInt("local_settings")==0;
         if(!local){
-            string non_local = "non-local";
-            string A_local = "local";
-            player1.type = non_local;
-            player2.type = A_local;
+            player1.type = "non-local";
+            player2.type = "local";
         }
         
         players.Add(player1);
@@ -107,7 +105,7 @@ public class GameManager : MonoBehaviour
             }else if(action == "right"){
                 action = "left";
             }
-            do_action(    ((Player_struct)players[1]), action);
+            do_action((Player_struct)players[1], action);
         }
 
         for (int i =  9; i >= last_action_counter; i--){
@@ -121,7 +119,7 @@ public class GameManager : MonoBehaviour
             }else if(action == "right"){
                 action = "left";
             }
-            do_action(    ((Player_struct)players[1]), action);
+            do_action((Player_struct)players[1], action);
         }
         back = false;
         ((Player_struct)players[1]).nr_seeds = nr_seeds;
@@ -178,7 +176,7 @@ public class GameManager : MonoBehaviour
             }
 
 
-            for(int player_nr = 0; player_nr < 4; player_nr++){
+            for(int player_nr = 0; player_nr < nr_players; player_nr++){
                 Player_struct player = (Player_struct)(players[player_nr]);
 
 
@@ -248,7 +246,7 @@ public class GameManager : MonoBehaviour
 
 
     private void update_player_wanted_action(){
-        for(int player_nr = 0; player_nr < 4; player_nr++){
+        for(int player_nr = 0; player_nr < nr_players; player_nr++){
             Player_struct player = (Player_struct)(players[player_nr]);
             //we want to store the action a user inputs just before the tick, because we want to spread moves throughout the tick
             //We do not want them to be simultaneous for debugging and user observation purposes.
