@@ -383,7 +383,7 @@ public class AI_Example_Talrefen
                 if (dist < shortest_distance) { shortest_distance = dist; }
             }
         }
-        return ((double)shortest_distance / (double)(nr_rows + nr_columns));
+        return (double)shortest_distance / (nr_rows + nr_columns);
     }
 
     public double alternative_player_distance_score(int x, int y)
@@ -397,7 +397,7 @@ public class AI_Example_Talrefen
                 if (dist > shortest_distance) { shortest_distance = dist; }
             }
         }
-        return ((double)shortest_distance / (double)(nr_rows + nr_columns));
+        return (double)shortest_distance / (nr_rows + nr_columns);
     }
 
     public int[] get_pos_planting_coop()
@@ -459,7 +459,7 @@ public class AI_Example_Talrefen
             net_off_height = 1;
         }
 
-        double crop_score = (Math.Sqrt(Math.Pow((double)net_off_width, 2) + Math.Pow((double)net_off_height, 2))) / this.diagonal_field;
+        double crop_score = (Math.Sqrt(Math.Pow(net_off_width, 2) + Math.Pow(net_off_height, 2))) / this.diagonal_field;
         double mov_score = (double)(distance(this.player.posx, this.player.posy, x, y)) / (nr_rows + nr_columns);
         double alpha = 1.0;
         double beta = 1.0;
@@ -612,7 +612,7 @@ public class AI_Example_Talrefen
             }
             else
             {
-                crops_proportions[i] = (double)nr_all_crops[i] / (double)nr_total_crops;
+                crops_proportions[i] = (double)nr_all_crops[i] / nr_total_crops;
             }
         }
 
