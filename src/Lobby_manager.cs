@@ -67,7 +67,7 @@ public class Lobby_manager : MonoBehaviour
             foreach (var child in snapshot.Children){
                 bool full = ((IDictionary<string, object>)child.Child("full").Value)?["full"].ToString() == "True";
                 string time = ((IDictionary<string, object>)child.Child("time").Value)?["time"].ToString();
-                if(ID == child.Key.ToString() && found_game && time != last_copy){
+                if(ID == child.Key && found_game && time != last_copy){
                     JOIN = true;
                 }
 
@@ -75,7 +75,7 @@ public class Lobby_manager : MonoBehaviour
                 if(!found_game){
                     double seconds = (DateTime.UtcNow - time_parsed).TotalSeconds;
                         if(!full && seconds < 10){
-                            ID = child.Key.ToString();
+                            ID = child.Key;
                             print("ID");
                             print(ID);
                             found_game = true;
@@ -174,7 +174,7 @@ public class Lobby_manager : MonoBehaviour
         if(user_data_json != null){
             var snapshot = user_data_json.Result;
             foreach (var child in snapshot.Children){
-                if(ID == child.Key.ToString()){
+                if(ID == child.Key){
                     bool full = ((IDictionary<string, object>)child.Child("full").Value)["full"].ToString() == "True";
                     if(full){
                         print("found someone");
@@ -198,7 +198,7 @@ public class Lobby_manager : MonoBehaviour
     {   
 
         if(!start && found_game){
-            Time_since_joined += UnityEngine.Time.deltaTime;
+            Time_since_joined += Time.deltaTime;
             open_game_exists();
             if (JOIN){
                 print("JOIN");

@@ -47,14 +47,14 @@ namespace finished2
         private void Start()
         {
             // taking all the tilemaps in a list  ..Gettinng and sorting through tile renderer order
-            var titlemaps = gameObject.transform.GetComponentsInChildren<Tilemap>().OrderByDescending(x => x.GetComponent<TilemapRenderer>().sortingOrder);
+            var tilemaps = gameObject.transform.GetComponentsInChildren<Tilemap>().OrderByDescending(x => x.GetComponent<TilemapRenderer>().sortingOrder);
 
 
             // Rebuilt from scratch each time Start runs, so it holds only overlays created in this
             // pass.
             map = new Dictionary<Vector2Int, OverlayTile>();
             //itterating through each tilemap
-            foreach (var tm in titlemaps)
+            foreach (var tm in tilemaps)
             {
                 //framing all boundaries.  note in this boundry we store our tilemap info with coordinates
                 BoundsInt bounds = tm.cellBounds;
@@ -84,7 +84,7 @@ namespace finished2
                             if (tm.HasTile(tileLocation) && !map.ContainsKey(tileKey))
                             {
                                 //taking 3d coordinates of tile and instantiating arguments gotin. in arg we gave overlayobj AND ITS PARENT
-                                var test = tm.GetCellCenterWorld(tileLocation);
+                                var cellCenter = tm.GetCellCenterWorld(tileLocation);
                                 // Each overlay sits at the cell centre raised one unit in z, and
                                 // its sorting order is one above its source tilemap's, so it draws
                                 // over that tile; a tile from an order-2 tilemap gets an overlay
@@ -92,7 +92,7 @@ namespace finished2
                                 var overlayTile = Instantiate(overlayPrefab, overlayContainer.transform);
 
                                 //shifting overlayTile's Z coordinatesby +1
-                                overlayTile.transform.position = new Vector3(test.x, test.y, test.z + 1);
+                                overlayTile.transform.position = new Vector3(cellCenter.x, cellCenter.y, cellCenter.z + 1);
                                 //updating the transform position of each tile by itself + 1
 
                                 //this line of code ensure that overlay tile top grid renderer is below the oer tiletop gr renderer
@@ -100,11 +100,11 @@ namespace finished2
                                 overlayTile.GetComponent<SpriteRenderer>().sortingOrder = tm.GetComponent<TilemapRenderer>().sortingOrder + 1;
                                 // Keeps the full 3D cell, including z, while the map key keeps
                                 // only x and y.
-                                overlayTile.gameObject.GetComponent<OverlayTile>().gridLocation = tileLocation;
+                                overlayTile.GetComponent<OverlayTile>().gridLocation = tileLocation;
 
                                 //overlaytile base informaatioo in dictioanary
 
-                                map.Add(tileKey, overlayTile.gameObject.GetComponent<OverlayTile>());
+                                map.Add(tileKey, overlayTile.GetComponent<OverlayTile>());
                             }
                         }
                     }

@@ -4,7 +4,6 @@
  * small random step every frame. Later clicks hide the clicked tile.
  */
 using System.Collections.Generic;
-using System.Data.Common;
 using System.Linq;
 using UnityEngine;
 
@@ -39,7 +38,7 @@ namespace finished2
 
                 cursor.transform.position = overlayTile.transform.position;
                 // One above the tile's sorting order, so the cursor draws over the tile.
-                cursor.gameObject.GetComponent<SpriteRenderer>().sortingOrder = overlayTile.transform.GetComponent<SpriteRenderer>().sortingOrder + 1;
+                cursor.GetComponent<SpriteRenderer>().sortingOrder = overlayTile.transform.GetComponent<SpriteRenderer>().sortingOrder + 1;
 
 
 
@@ -62,7 +61,7 @@ namespace finished2
                     //after initaial and second click..first unhighlitght the charecter tile
                     else
                     {
-                        overlayTile.gameObject.GetComponent<OverlayTile>().HideTile();
+                        overlayTile.HideTile();
                     }
                     
                 }
